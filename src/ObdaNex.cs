@@ -499,10 +499,11 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 			
 			base.OnRender(chartControl, chartScale);
 		
-			// The antialias mode is restored straight away, so nothing in this method draws with
-			// PerPrimitive.
+			// The displaced region is drawn with PerPrimitive; the old antialias mode is restored
+			// before the trend panel.
 			AntialiasMode oldAntialiasMode = RenderTarget.AntialiasMode;
 			RenderTarget.AntialiasMode = AntialiasMode.PerPrimitive;
+			DrawRegionBetweenSeries(chartScale, MainLine, LeapLine, "RegionColorUp", "RegionAreaColorDown", nPlotsRegionDisplacement);
 			RenderTarget.AntialiasMode = oldAntialiasMode;
 			
 			if (bDisplayTrendBar)
