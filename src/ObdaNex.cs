@@ -42,6 +42,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 		
 		private double iCumVolume;							// Cumulative volume
 		private double iCumTypicalVolume;					// Cumulative typical volume
+		private double iBarVolume;							// The current bar's share of the cumulative volume
+		private double iBarTypicalVolume;					// The current bar's share of the cumulative typical volume
 		
 		private int nTrasitionRegionCount;					// Counter to number the plots uniquely
 		private int nRingCount;
@@ -171,8 +173,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 
 		protected override void OnBarUpdate()
 		{
-			// Everything in this branch runs once per bar; the alert in the else branch runs on
-			// each price change after that.
+			// Everything in this branch runs once per bar; the lines and the alert in the else
+			// branch follow each price change after that.
 			if (IsFirstTickOfBar)
 			{
 				var angle = 0d;
@@ -335,8 +337,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 					PlotBrushes[2][0] = Brushes.Transparent;
 				}
 							
-				// Only runs on the first tick of a bar, so each bar's volume is taken as it stands
-				// at that tick, not as the bar closes.
+				// Adds the bar as it stands at its first tick; later price changes in the else
+				// branch replace this share with the bar as it then stands.
 				if (Bars.IsFirstBarOfSession)
 				{
 					iCumVolume			= VOL()[0];
@@ -347,6 +349,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 					iCumVolume			+= VOL()[0];
 					iCumTypicalVolume 	+= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0);
 				}
+				iBarVolume			= VOL()[0];
+				iBarTypicalVolume	= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0);
 
 				// Session VWAP: cumulative (volume × typical price) over cumulative volume, reset
 				// on the first bar of each session. Example: bars (H 10, L 8, C 9, vol 100) then
@@ -456,6 +460,16 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 			}
 			else
 			{
+				// The lines follow the bar on each price change, so a bar ends with the values
+				// it would get had it come whole.
+				iCumVolume			+= VOL()[0] - iBarVolume;
+				iCumTypicalVolume	+= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0) - iBarTypicalVolume;
+				iBarVolume			= VOL()[0];
+				iBarTypicalVolume	= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0);
+				MainLine[0]			= iCumTypicalVolume / iCumVolume;
+				LeapLine[0]			= EMA( 200 )[0];
+				InstitutionLine[0]	= ema800[0];
+				
 				//play alert
 
                 if (Math.Abs(Close[0] - MainLine[0]) / TickSize < nTicksAway && bPlayAlert)

@@ -89,6 +89,14 @@ namespace ObdaNexTests
 			Assert.Same(indicator.PreviousDayCloseColor, PlotBrush(indicator, 0));
 			Bar(indicator, 8, 6, 7, 400);
 			Assert.Same(indicator.VWAPDownTrendColor, PlotBrush(indicator, 0));
+
+			// In real time a bar's later ticks count as they would in the whole bar (13, 11, 13, 300).
+			indicator.State = State.Realtime;
+			indicator.AddTick(indicator.Time[0].AddMinutes(1), 11, 100);
+			indicator.AddTick(indicator.Time[0].AddSeconds(30), 13, 200);
+			Assert.Equal(10, indicator.MainLine[0], 9);
+			Assert.Equal(indicator.EMA(200)[0], indicator.LeapLine[0], 9);
+			Assert.Equal(indicator.EMA(800)[0], indicator.InstitutionLine[0], 9);
 		}
 
 		[Fact]
