@@ -462,10 +462,12 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 			{
 				// The lines follow the bar on each price change, so a bar ends with the values
 				// it would get had it come whole.
-				iCumVolume			+= VOL()[0] - iBarVolume;
-				iCumTypicalVolume	+= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0) - iBarTypicalVolume;
+				iCumVolume			-= iBarVolume;
+				iCumTypicalVolume	-= iBarTypicalVolume;
 				iBarVolume			= VOL()[0];
 				iBarTypicalVolume	= VOL()[0] * ((High[0] + Low[0] + Close[0]) / 3.0);
+				iCumVolume			+= iBarVolume;
+				iCumTypicalVolume	+= iBarTypicalVolume;
 				MainLine[0]			= iCumTypicalVolume / iCumVolume;
 				LeapLine[0]			= EMA( 200 )[0];
 				InstitutionLine[0]	= ema800[0];
