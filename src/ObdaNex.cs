@@ -503,8 +503,8 @@ namespace NinjaTrader.NinjaScript.Indicators.OBVIVAN
 			
 			double dYDiff = ((dY0 - dY1) / dTickSize);
 			
-			// The constant converts radians to degrees.
-			return (Math.Atan2(dYDiff , dShift) * 57.29577951308232d); // 180/Math.PI
+			// Converts radians to degrees.
+			return (Math.Atan2(dYDiff , dShift) * (180 / Math.PI));
 		}
 		
 		
